@@ -39,6 +39,7 @@ public static class Program
         canvas.SetActive(true);
     }
 
+    // A prefab is built outside the scene, so its Awake waits until Instantiate places a copy.
     static GameObject View(SceneName name)
     {
         var view = new GameObject(name.ToString());
