@@ -554,8 +554,7 @@ namespace SnakeBalls
         {
 
             Texture2D t = Resources.Load("Share/ShareImgM4399") as Texture2D;
-            byte[] bytes;
-            bytes = t.EncodeToJPG();
+            byte[] bytes = t.EncodeToJPG();
             string filePath = string.Format("{0}/{1}", Application.persistentDataPath,"shareimg.jpg");
             File.WriteAllBytes(filePath, bytes);
 
