@@ -1,4 +1,4 @@
-// The start: does Unity's part, builds the scene and the view prefabs, runs frames, clicks buttons.
+// Runs the game in place of Unity: builds the scene and the view prefabs, runs frames, clicks buttons.
 using System;
 using System.Globalization;
 using System.Linq;
